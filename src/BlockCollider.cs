@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BlockCollider : MonoBehaviour
+{
+    public Block _block;
+
+    private void OnMouseDown()
+    {
+        XMonoSingleton<Game>.Instance.OnFocusBlock(_block.Info.type);
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class LySplash : XLayer {
+
+    void Start()
+    {
+        
+    }
+    void Update()
+	{
+
+	}
+}
