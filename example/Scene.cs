@@ -210,11 +210,13 @@ public class Scene
 
     public IEnumerable<Block> Blocks() => UnityEngine.Object.FindObjectsOfType(typeof(Block)).Cast<Block>().Where(b => !b._isRemove && b.transform.parent == balls);
 
+    // The level's width and height in cells, read from the board's size.
+    Vector2 Cells => game.sp_boardBg.size / Block._modelWidth;
+
     // Rows from the top, block types by cell, '.' for an empty cell.
     public string Board()
     {
-        int width = (int)Math.Round(game.sp_boardBg.size.x / Block._modelWidth), height = (int)Math.Round(game.sp_boardBg.size.y / Block._modelWidth);
-        char[][] rows = Enumerable.Range(0, height).Select(i => new string('.', width).ToCharArray()).ToArray();
+        char[][] rows = Enumerable.Range(0, (int)Math.Round(Cells.y)).Select(i => new string('.', (int)Math.Round(Cells.x)).ToCharArray()).ToArray();
         foreach (Block b in Blocks())
         {
             rows[b.Info.y][b.Info.x] = (char)('0' + b.Info.type);
@@ -225,9 +227,8 @@ public class Scene
     // The hint pictures, each with its cell.
     public string[] Hints()
     {
-        float width = game.sp_boardBg.size.x / Block._modelWidth, height = game.sp_boardBg.size.y / Block._modelWidth;
-        return GameObject.FindGameObjectsWithTag("hint").Select(h => h.GetComponent<SpriteRenderer>().sprite.name + " " + (int)Math.Round(h.transform.localPosition.x / Block._modelWidth + (width - 1) / 2)
-            + " " + (int)Math.Round(h.transform.localPosition.y / Block._modelWidth + (height - 1) / 2)).ToArray();
+        return GameObject.FindGameObjectsWithTag("hint").Select(h => h.GetComponent<SpriteRenderer>().sprite.name + " " + (int)Math.Round(h.transform.localPosition.x / Block._modelWidth + (Cells.x - 1) / 2)
+            + " " + (int)Math.Round(h.transform.localPosition.y / Block._modelWidth + (Cells.y - 1) / 2)).ToArray();
     }
 
     public string Print()
