@@ -45,7 +45,7 @@ public class GameFrameAdaptation : XMonoSingleton<GameFrameAdaptation>
         Vector3 srcInGameScreen = _gameCamera.WorldToScreenPoint(tran.position);
         Vector3 t = (rootInUIScreen - srcInGameScreen) / GameScaleInScreen;
         //把UI和3D的比例尺寸考虑进去
-        tran.position = new Vector3(t.x, t.y, tran.position.z);
+        tran.position = new Vector3(tran.position.x + t.x, tran.position.y + t.y, tran.position.z);
 
     }
 

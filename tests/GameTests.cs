@@ -57,6 +57,10 @@ public class GameTests
         // frame 800 px high, 96 px a unit, board frame 2 * 3.6 + 0.4
         Assert.Equal(800f / 96 / 7.6f, s.game._boardTrans.localScale.x, 3);
         Assert.Single(GameObject.FindGameObjectsWithTag("howToPlay"));
+        // placed on the frame at the start, a second placing leaves it there
+        Vector3 placed = s.game.transform.position;
+        XMonoSingleton<GameFrameAdaptation>.Instance.GameOBJPosition2Frame(s.game.transform);
+        Assert.Equal(placed, s.game.transform.position);
     }
 
     [Fact]
