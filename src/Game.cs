@@ -216,10 +216,10 @@ public class Game : XMonoSingleton<Game>
         }
 
         _isOpenTouch = false;
-        OnFlodingUp(currentSelectedBlocks, arrowType);
+        OnFoldingUp(currentSelectedBlocks, arrowType);
     }
     //翻起
-    protected void OnFlodingUp(List<Block> selectedBlocks, TouchUtils.ArrowType arrowType)
+    protected void OnFoldingUp(List<Block> selectedBlocks, TouchUtils.ArrowType arrowType)
     {
         //计算合适的位置
         Vector3 bottomCorner = selectedBlocks[0].gameObject.transform.localPosition;
