@@ -10,7 +10,7 @@ public class Block : MonoBehaviour
 
     protected BlockModel _blockInfo;
 
-    protected float _gritySpeed = -30;
+    protected float _gravitySpeed = -30;
     protected Vector3 _startSpeed;
 
     protected Vector2 _maxSpeed = new Vector2(6, 6);
@@ -99,8 +99,8 @@ public class Block : MonoBehaviour
         }
 
         _passedTime += Time.fixedDeltaTime;
-        float grityDeltaY = _gritySpeed * _passedTime;
-        transform.position += (_startSpeed + new Vector3(0, grityDeltaY, 0)) * Time.fixedDeltaTime;
+        float gravityDeltaY = _gravitySpeed * _passedTime;
+        transform.position += (_startSpeed + new Vector3(0, gravityDeltaY, 0)) * Time.fixedDeltaTime;
         transform.eulerAngles += new Vector3(0, 0, _rotationSpeed) * Time.fixedDeltaTime;
     }
 
