@@ -82,8 +82,8 @@ public class BlockBufferPool : MonoBehaviour
         block.transform.localScale = new Vector3(1, 1, 1);
         block.transform.localEulerAngles = Vector3.zero;
 
-        var yuShu = frameSize / 2;
-        var blockPosition = new Vector3(frameSize.x % 2 == 0 ? Block._modelWidth * (block.Info.x + 0.5f - (int)yuShu.x) : Block._modelWidth * (block.Info.x - (int)yuShu.x), frameSize.y % 2 == 0 ? Block._modelWidth * (block.Info.y + 0.5f - (int)yuShu.y) : Block._modelWidth * (block.Info.y - (int)yuShu.y), 0);
+        var halfSize = frameSize / 2;
+        var blockPosition = new Vector3(frameSize.x % 2 == 0 ? Block._modelWidth * (block.Info.x + 0.5f - (int)halfSize.x) : Block._modelWidth * (block.Info.x - (int)halfSize.x), frameSize.y % 2 == 0 ? Block._modelWidth * (block.Info.y + 0.5f - (int)halfSize.y) : Block._modelWidth * (block.Info.y - (int)halfSize.y), 0);
         block.transform.localPosition = blockPosition;
         block.gameObject.SetActive(true);
     }

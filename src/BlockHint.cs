@@ -104,8 +104,8 @@ public class BlockHint : MonoBehaviour
             _curGO_hint.transform.localScale = new Vector3(1, 1, 1);
             _curGO_hint.transform.localEulerAngles = Vector3.zero;
 
-            var yuShu = frameSize / 2;
-            var blockPosition = new Vector3(frameSize.x % 2 == 0 ? Block._modelWidth * (b.x + 0.5f - (int)yuShu.x) : Block._modelWidth * (b.x - (int)yuShu.x), frameSize.y % 2 == 0 ? Block._modelWidth * (b.y + 0.5f - (int)yuShu.y) : Block._modelWidth * (b.y - (int)yuShu.y), 0);
+            var halfSize = frameSize / 2;
+            var blockPosition = new Vector3(frameSize.x % 2 == 0 ? Block._modelWidth * (b.x + 0.5f - (int)halfSize.x) : Block._modelWidth * (b.x - (int)halfSize.x), frameSize.y % 2 == 0 ? Block._modelWidth * (b.y + 0.5f - (int)halfSize.y) : Block._modelWidth * (b.y - (int)halfSize.y), 0);
             _curGO_hint.transform.localPosition = blockPosition;
         }
     }
