@@ -9,11 +9,11 @@ public class BlockHint : MonoBehaviour
 
     protected LevelModel _currentLevel;
 
-    protected List<int> _hitList;
+    protected List<int> _hintList;
 
     public void RemoveHint()
     {
-        _hitList = new List<int>();
+        _hintList = new List<int>();
         //先删除已生成的
         GameObject[] hintGroups = GameObject.FindGameObjectsWithTag("hint");
         foreach (GameObject g in hintGroups)
@@ -24,7 +24,7 @@ public class BlockHint : MonoBehaviour
 
     public void Reset(LevelModel config)
     {
-        _hitList = new List<int>();
+        _hintList = new List<int>();
         _currentLevel = config;
         //先删除已生成的
         GameObject[] hintGroups = GameObject.FindGameObjectsWithTag("hint");
@@ -64,27 +64,27 @@ public class BlockHint : MonoBehaviour
         {
             if (dic_result[key] > dic_blocks[key])
             {
-                _hitList.Add(key);
+                _hintList.Add(key);
             }
         }
     }
 
     public bool IsCanHint()
     {
-        return (_hitList.Count > 0);
+        return (_hintList.Count > 0);
     }
 
     public void CreateHint()
     {
-        if (_hitList.Count == 0)
+        if (_hintList.Count == 0)
         {
             return;
         }
 
         XMonoSingleton<AudioMgr>.Instance.SoundPlay("hint",1.0f);
 
-        int curLightType = _hitList[0];
-        _hitList.RemoveAt(0);
+        int curLightType = _hintList[0];
+        _hintList.RemoveAt(0);
 
         List<BlockModel> lightList = new List<BlockModel>();
         foreach (BlockModel b in _currentLevel.result)
