@@ -59,16 +59,16 @@ public class GameFrameAdaptation : XMonoSingleton<GameFrameAdaptation>
         //计算满足frame框的缩放比，currentSize转化为屏幕长度
         Vector2 _gameFrameSizeToGameUnit = _gameFrameInScreen / GameScaleInScreen;
         //计算满足framne框的缩放比
-        Vector2 NF2FactDivision = new Vector2(_gameFrameSizeToGameUnit.x / currentSize.x, _gameFrameSizeToGameUnit.y / currentSize.y);
+        Vector2 scaleToFrame = new Vector2(_gameFrameSizeToGameUnit.x / currentSize.x, _gameFrameSizeToGameUnit.y / currentSize.y);
         //修改尺子大小
 
-        if (NF2FactDivision.y > NF2FactDivision.x)
+        if (scaleToFrame.y > scaleToFrame.x)
         {
-            trans.localScale = new Vector3(NF2FactDivision.x, NF2FactDivision.x, NF2FactDivision.x);
+            trans.localScale = new Vector3(scaleToFrame.x, scaleToFrame.x, scaleToFrame.x);
         }
         else
         {
-            trans.localScale = new Vector3(NF2FactDivision.y, NF2FactDivision.y, NF2FactDivision.y);
+            trans.localScale = new Vector3(scaleToFrame.y, scaleToFrame.y, scaleToFrame.y);
         }
 
     }
