@@ -124,7 +124,7 @@ public class Game : XMonoSingleton<Game>
     //重玩
     public void OnReplay()
     {
-        bool _flag = true;
+        bool isOnlyStartBlocks = true;
         for (int x = 0; x < _currentLVConfig.width; x++)
         {
             for (int y = 0; y < _currentLVConfig.height; y++)
@@ -132,20 +132,20 @@ public class Game : XMonoSingleton<Game>
                 Block block = aa_blocks[x][y];
                 if (block != null)
                 {
-                    bool _flag2 = true;
+                    bool isAddedBlock = true;
                     foreach (var b in _currentLVConfig.blocks)
                     {
                         if (b.x == x && b.y == y )
                         {
-                            _flag2 = false;
+                            isAddedBlock = false;
 
                         }
                     }
                     
                     //判断这个方块是否会被起飞
-                    if (_flag2)
+                    if (isAddedBlock)
                     {
-                        _flag = false;
+                        isOnlyStartBlocks = false;
                         aa_blocks[x][y] = null;
                         
                         block.PlayRemoveAnim();
@@ -160,7 +160,7 @@ public class Game : XMonoSingleton<Game>
         
         //遍历所有方块，只要不是初始方块就起飞回收
         
-        if (_flag)
+        if (isOnlyStartBlocks)
         {
             OnReplayAnimFinished();
         }
@@ -324,19 +324,19 @@ public class Game : XMonoSingleton<Game>
             aa_blocks[block.Info.x][block.Info.y] = block;
         }
         //翻折成功屏幕判定
-        bool _flag = true;
+        bool isBoardFull = true;
         for (int x = 0; x < LMaxSize.x; x++)
         {
             for (int y = 0; y < LMaxSize.y; y++)
             {
                 if (aa_blocks[x][y] == null)
                 {
-                    _flag = false;
+                    isBoardFull = false;
                 }
             }
         }
 
-        if (_flag)
+        if (isBoardFull)
         {
 
             OnGameSuccess();
