@@ -85,7 +85,7 @@ public class Game : XMonoSingleton<Game>
         _blockFold.ResetFold();
         _boardTrans.localPosition = Vector2.zero;
         sp_boardBgImage.sprite = null;
-        sp_boardBg.size = new Vector2(_currentLVConfig.width, _currentLVConfig.height) * 3.6f;
+        sp_boardBg.size = new Vector2(_currentLVConfig.width, _currentLVConfig.height) * Block._modelWidth;
         sp_boardFrame.size = sp_boardBg.size + new Vector2(0.4f,0.4f);
         XMonoSingleton<GameFrameAdaptation>.Instance.GameOBJScale2Frame(_boardTrans, sp_boardFrame.size);
         //清除所有Blocks
@@ -258,7 +258,7 @@ public class Game : XMonoSingleton<Game>
             foreach (Block block in selectedBlocks)
             {
                 Vector3 d = (foldPos - block.transform.localPosition) * 2.0f;
-                Vector2 info = new Vector2(block.Info.x + Mathf.Round(d.x / 3.6f), block.Info.y );
+                Vector2 info = new Vector2(block.Info.x + Mathf.Round(d.x / Block._modelWidth), block.Info.y );
                 if (info.x < 0 || info.y < 0 || info.x >= _currentLVConfig.width || info.y >= _currentLVConfig.height || aa_blocks[(int)info.x][(int)info.y] != null)
                 {
                     isSuccess = false;
@@ -273,7 +273,7 @@ public class Game : XMonoSingleton<Game>
             foreach (Block block in selectedBlocks)
             {
                 Vector3 d = (foldPos - block.transform.localPosition) * 2.0f;
-                Vector2 info = new Vector2(block.Info.x + Mathf.Round(d.x / 3.6f), block.Info.y );
+                Vector2 info = new Vector2(block.Info.x + Mathf.Round(d.x / Block._modelWidth), block.Info.y );
                 if (info.x < 0 || info.y < 0 || info.x >= _currentLVConfig.width || info.y >= _currentLVConfig.height || aa_blocks[(int)info.x][(int)info.y] != null)
                 {
                     isSuccess = false;
@@ -288,7 +288,7 @@ public class Game : XMonoSingleton<Game>
             foreach (Block block in selectedBlocks)
             {
                 Vector3 d = (foldPos - block.transform.localPosition) * 2.0f;
-                Vector2 info = new Vector2(block.Info.x, block.Info.y +Mathf.Round(d.y/3.6f));
+                Vector2 info = new Vector2(block.Info.x, block.Info.y +Mathf.Round(d.y/Block._modelWidth));
                 if (info.x < 0 || info.y < 0 || info.x >= _currentLVConfig.width || info.y >= _currentLVConfig.height || aa_blocks[(int)info.x][(int)info.y] != null)
                 {
                     isSuccess = false;
@@ -303,7 +303,7 @@ public class Game : XMonoSingleton<Game>
             foreach (Block block in selectedBlocks)
             {
                 Vector3 d = (foldPos - block.transform.localPosition) * 2.0f;
-                Vector2 info = new Vector2(block.Info.x, block.Info.y +Mathf.Round(d.y/3.6f));
+                Vector2 info = new Vector2(block.Info.x, block.Info.y +Mathf.Round(d.y/Block._modelWidth));
                 if (info.x < 0 || info.y < 0 || info.x >= _currentLVConfig.width || info.y >= _currentLVConfig.height || aa_blocks[(int)info.x][(int)info.y] != null)
                 {
                     isSuccess = false;
