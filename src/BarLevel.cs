@@ -23,10 +23,10 @@ public class BarLevel : MonoBehaviour
             GameObject g = Instantiate(pfb);
             RectTransform rt = g.GetComponent<RectTransform>();
             rt.SetParent(GetComponent<RectTransform>());
-            rt.anchoredPosition3D = new Vector3((float)i/(float)_levelamount*(GetComponent<RectTransform>().rect.width), 0, 0);
+            rt.anchoredPosition3D = new Vector3((float)i/_levelamount*(GetComponent<RectTransform>().rect.width), 0, 0);
             rt.localScale = new Vector3(1, 1, 1);
         }
-        aimAmount = ((float)_levelIndex / (float)_levelamount);
+        aimAmount = (float)_levelIndex / _levelamount;
         power.fillAmount = aimAmount;
     }
 
@@ -34,7 +34,7 @@ public class BarLevel : MonoBehaviour
     {
         int _levelamount = XMonoSingleton<DataMgr>.Instance.CurrentPartLevelCount;
         int _levelIndex = XMonoSingleton<DataMgr>.Instance.CurrentPartIndex;
-        aimAmount = ((float)_levelIndex / (float)_levelamount);
+        aimAmount = (float)_levelIndex / _levelamount;
         if (isBig)
         {
             _speed = 10;
